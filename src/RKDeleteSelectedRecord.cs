@@ -24,6 +24,7 @@ public class RKDeleteSelectedRecord : MonoBehaviour {
 		// The clicked button's name is the record folder name, so it must match a directory under
 		// savePath.
 		dataTransfer.recordID = EventSystem.current.currentSelectedGameObject.name;
+		deletePanel.transform.GetChild (2).GetComponent<Button> ().onClick.RemoveAllListeners ();
 		deletePanel.transform.GetChild (2).GetComponent<Button> ().onClick.AddListener (delegate {
 			deleteSong();
 		});

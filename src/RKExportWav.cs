@@ -208,9 +208,8 @@ public class RKExportWav : MonoBehaviour
         closewriter.Write((byte)116);
         closewriter.Write((byte)97);
 
-        // Data size is the file length minus the 36 header bytes before it, so it includes the
-        // data tag and size field.
-        closewriter.Write((uint)(pos - 36));
+        // Data size is the file length minus the 44 header bytes.
+        closewriter.Write((uint)(pos - 44));
 
         closewriter.Seek((int)pos, SeekOrigin.Begin);
 
@@ -237,6 +236,7 @@ public class RKExportWav : MonoBehaviour
         Debug.Log("stage5");
 
         processText.text = pm.ToPersian("ذخیره فایل نهایی ...");
+        processText.text = processText.text.Substring(1);
         SavWav sv = new SavWav();
 
 

@@ -69,7 +69,7 @@ public class RKRecorder : MonoBehaviour {
 	void Update () {
 		recordState ();
 		// When the song stops by itself during a take, the captured clip is assigned to the active
-		// slot. This check repeats every frame while RKRecording stays true.
+		// slot once.
 		if (RKRecording) {
 			if (!musicPlayer.isPlaying) {
 				colorChange ();
@@ -78,6 +78,7 @@ public class RKRecorder : MonoBehaviour {
 				} else {
 					recordingPlayer2.clip = recordClip;
 				}
+				RKRecording = false;
 			}
 		}
 		if (Microphone.IsRecording (null)) {

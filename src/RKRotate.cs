@@ -6,13 +6,7 @@ using System.Collections;
 /// </summary>
 public class RKRotate : MonoBehaviour {
 
-	// Use this for initialization
-	void Start () {
-		StartCoroutine(rotate());
-	}
-
 	void OnEnable() {
-		// On the first enable both Start and OnEnable run, so two rotate loops run together.
 		StartCoroutine(rotate());
 	}
 

@@ -74,8 +74,8 @@ public class RKSavingPanel : MonoBehaviour {
 		} else {
 			voice2Saved = true;
 		}
-		// The loop ends once either flag is true, not when both are.
-		while (voice1Saved == false && voice2Saved == false) {
+		// Waits until both voices are saved.
+		while (voice1Saved == false || voice2Saved == false) {
 			yield return null;
 		}
 		gameObject.transform.GetChild (2).gameObject.SetActive (false);

@@ -30,9 +30,9 @@ public class RKSlider : MonoBehaviour
         // drag.
         if (!isSliding && musicPlayer.clip != null)
         {
-        	// Position adds the music delay to the time, e.g. 30 s plus a 2 s delay in a 120 s
-        	// clip gives about 0.27.
-        	sliderBar.normalizedValue = (musicPlayer.time + GameObject.Find("Synce Data").GetComponent<RKSyncData>().musicDelay) / musicPlayer.clip.length;
+        	// Position takes the music delay off the time, e.g. 30 s less a 2 s delay in a 120 s
+        	// clip gives about 0.23.
+        	sliderBar.normalizedValue = (musicPlayer.time - GameObject.Find("Synce Data").GetComponent<RKSyncData>().musicDelay) / musicPlayer.clip.length;
         }
     }
 

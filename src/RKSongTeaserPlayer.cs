@@ -50,7 +50,7 @@ public class RKSongTeaserPlayer : MonoBehaviour {
 			string address = "Free Songs/" + handle;
 			teaserPlayer.clip = Resources.Load (address) as AudioClip;
 			teaserPlayer.Play();
-			StartCoroutine (reSprite());
+			StartCoroutine (reSpriteClip());
 			playingButton.transform.GetChild (0).GetComponent<Image>().sprite = stopSprite;
 			playingButton.transform.GetChild (0).GetComponent<Image>().color = new Color32(255, 109, 109, 255);
 			isPlayingCurrent = true;
@@ -204,8 +204,7 @@ public class RKSongTeaserPlayer : MonoBehaviour {
 		while (teaserPlayer.isPlaying){
 			yield return null;
 		}
-		// The row's fifth child gets the play icon, not the button that was clicked.
-		playingButton.transform.parent.GetChild (4).GetComponent<Image> ().sprite = playSprite;
+		playingButton.transform.GetChild (0).GetComponent<Image> ().sprite = playSprite;
 		isPlayingCurrent = false;
 	}
 

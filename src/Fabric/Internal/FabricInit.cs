@@ -4,9 +4,13 @@ using Fabric.Runtime;
 namespace Fabric.Internal
 {
     /// <summary>
-    /// Declares no members, so attaching it adds no behaviour.
+    /// Starts Fabric when the first screen wakes.
     /// </summary>
     public class FabricInit : MonoBehaviour
     {
+        void Awake ()
+        {
+            Fabric.Runtime.Fabric.Initialize ();
+        }
     }
 }

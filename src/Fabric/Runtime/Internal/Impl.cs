@@ -8,8 +8,9 @@ namespace Fabric.Runtime.Internal
 
         public static Impl Make ()
         {
-            // Always the Android implementation, whatever the platform.
-            return new AndroidImpl ();
+            if (Application.platform == RuntimePlatform.Android)
+                return new AndroidImpl ();
+            return new Impl ();
         }
 
         /// <summary>
