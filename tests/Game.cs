@@ -41,10 +41,15 @@ static partial class Game
 		Host.Scene("RecordsList", RecordsList);
 		Host.Scene("Custom", () => Studio(null));
 		foreach (string id in freeSongs) Host.Scene(id, () => Studio(id));
-		Scenes();
+		StoreScenes();
+		BuyScenes();
+		DownloadScenes();
 	}
 
-	static partial void Scenes();
+	// Each registers its screens with Host.Scene, in the file of the tests that use them.
+	static partial void StoreScenes();
+	static partial void BuyScenes();
+	static partial void DownloadScenes();
 
 	public static GameObject O(string name) { return named[name]; }
 	public static T C<T>(string name) { return named[name].GetComponent<T>(); }
