@@ -229,8 +229,8 @@ static partial class Game
 		sync.voice2Offset = Obj("Voice2 Offset", sync.gameObject, typeof(Text)).GetComponent<Text>();
 		sync.musicF = SyncButton("Music Forward", 0.01f);
 		sync.musicB = SyncButton("Music Back", -0.01f);
-		sync.voice1F = SyncButton("Voice1 Forward", 0.01f);
-		sync.voice1B = SyncButton("Voice1 Back", -0.01f);
+		sync.voice1F = SyncButton("Voice1 Forward", 0.07f);
+		sync.voice1B = SyncButton("Voice1 Back", -0.07f);
 		sync.voice2F = SyncButton("Voice2 Forward", 0.01f);
 		sync.voice2B = SyncButton("Voice2 Back", -0.01f);
 		SyncButton("Sync Reset", 0f);

@@ -1,3 +1,4 @@
+using System.IO;
 using Fabric.Answers;
 using Soomla.Store;
 using UnityEngine;
@@ -8,8 +9,10 @@ public class HomeTests
 	[Fact]
 	public void J1_FirstStartGrantsSongsAndCreditsOnce() {
 		Game.New();
+		Host.FabricKits = "No.Such.Kit,RKExportWav.GetAndroidExternalFilesDir";
 		Host.Load("Home");
 		Host.Frame();
+		Assert.True(Directory.Exists(Path.Combine(Game.Data, "external", "files")));
 		Assert.Equal("jadeh", PlayerPrefs.GetString("rkvitamin30SongName"));
 		Assert.Equal("vitamin 30", PlayerPrefs.GetString("rkvitamin30Free"));
 		Assert.Equal(9, PlayerPrefs.GetInt("Credits"));
@@ -81,5 +84,56 @@ public class HomeTests
 		Host.Press(KeyCode.Escape);
 		Host.Frame();
 		Assert.True(Host.QuitCalled);
+	}
+
+	[Fact]
+	public void J3_LinksRatingSharingHintsAndAbout() {
+		Game.New();
+		string[] hints = { "Rate", "Share", "Telegram", "Instagram" };
+		for (int start = 0; start < 5; start++) {
+			Host.Load("Home");
+			Host.Frame();
+			foreach (string hint in hints) Assert.Equal(hint == hints[start % 4] && start % 2 == 0, Game.O(hint + " Text").activeSelf);
+			if (start > 0) continue;
+			Transform rate = Game.O("Rate").transform;
+			Game.Frames(20);
+			Assert.True(rate.localScale.x > 1.15f);
+			Game.Frames(100);
+			Assert.Equal(1f, rate.localScale.x, 0.001f);
+			var general = Game.C<GeneralFunctions>("GeneralFunctions");
+			general.share();
+			AndroidJavaObject send = Host.Intents[0];
+			Assert.Equal("android.intent.action.SEND", send.Call<string>("getAction"));
+			Assert.Equal("text/plain", send.Call<string>("getType"));
+			Assert.NotEmpty(send.Call<string>("getStringExtra", "android.intent.extra.SUBJECT"));
+			Assert.Contains("com.example.app", send.Call<string>("getStringExtra", "android.intent.extra.TEXT"));
+			Assert.Equal("Sharing to Friends", Answers.Logged[0].Key);
+			general.openPelderioInsta();
+		}
+		var home = Game.C<GeneralFunctions>("GeneralFunctions");
+		home.rateRapStar();
+		AndroidJavaObject edit = Host.Intents[1];
+		Assert.Equal("android.intent.action.EDIT", edit.Call<string>("getAction"));
+		Assert.Equal("bazaar://details?id=com.example.app", edit.Call<AndroidJavaObject>("getData").Call<string>("toString"));
+		Assert.Equal("com.farsitel.bazaar", edit.Call<string>("getPackage"));
+		home.openPelderioTele();
+		Assert.Equal(1, PlayerPrefs.GetInt("Tele"));
+		var beatup = Game.C<RKPanelControl>("Beatup Panel");
+		beatup.openPanel();
+		Assert.True(beatup.gameObject.activeSelf);
+		beatup.closePanel();
+		Assert.False(beatup.gameObject.activeSelf);
+		PlayerPrefs.DeleteKey("Tele");
+		beatup.openBeatupTele();
+		foreach (string pref in new[] { "Shared", "Insta", "Rated", "Tele" }) Assert.Equal(1, PlayerPrefs.GetInt(pref));
+
+		Host.Scene("About", () => Game.Obj("About Us", null, typeof(RKAboutUs)));
+		home.openAbout();
+		Host.RunUntil(() => Application.loadedLevelName == "About");
+		var about = Game.C<RKAboutUs>("About Us");
+		foreach (System.Action link in new System.Action[] { about.openPelderioTele, about.openPelderioInsta, about.openPelderioSupport, about.openRapStarTerms, about.openPeldeRioAds }) link();
+		Assert.Equal(new[] { "instagram://user?username=sample.channel", "tg://resolve?domain=sample_channel", "tg://resolve?domain=example_channel",
+			"tg://resolve?domain=studio_channel", "instagram://user?username=studio.page", "tg://resolve?domain=studio_support",
+			"tg://resolve?domain=app_terms", "tg://resolve?domain=studio_ads" }, Host.OpenedUrls);
 	}
 }

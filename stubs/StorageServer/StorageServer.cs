@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 
 public class StorageServer : IDisposable {
 	readonly string root;
@@ -19,14 +18,15 @@ public class StorageServer : IDisposable {
 		listener.Start();
 		Port = ((IPEndPoint)listener.LocalEndpoint).Port;
 		Address = "http://127.0.0.1:" + Port + "/";
-		Task.Run(AcceptLoop);
+		new Thread(AcceptLoop) { IsBackground = true }.Start();
 	}
 
-	async Task AcceptLoop() {
+	// Threads of their own, so that a busy thread pool does not hold a request up.
+	void AcceptLoop() {
 		try {
 			while (true) {
-				TcpClient client = await listener.AcceptTcpClientAsync();
-				_ = Task.Run(() => Handle(client));
+				TcpClient client = listener.AcceptTcpClient();
+				new Thread(() => Handle(client)) { IsBackground = true }.Start();
 			}
 		} catch (Exception) { }
 	}

@@ -5,7 +5,6 @@ using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using NLayer;
 using StbImageSharp;
 
@@ -230,17 +229,20 @@ namespace UnityEngine
 				return;
 			}
 			Interlocked.Increment(ref pending);
-			Task.Run(async () => {
+			// A thread of its own, so that a busy thread pool does not hold the request up.
+			new Thread(() => {
 				try {
-					HttpResponseMessage response = await client.GetAsync(url, cancel.Token);
-					data = await response.Content.ReadAsByteArrayAsync(cancel.Token);
+					HttpResponseMessage response = client.Send(new HttpRequestMessage(HttpMethod.Get, url), cancel.Token);
+					var body = new MemoryStream();
+					response.Content.ReadAsStream(cancel.Token).CopyTo(body);
+					data = body.ToArray();
 					if ((int)response.StatusCode >= 400) failure = (int)response.StatusCode + " " + response.ReasonPhrase;
 				} catch (Exception e) {
 					failure = e.Message;
 				}
 				Interlocked.Decrement(ref pending);
 				done = true;
-			});
+			}) { IsBackground = true }.Start();
 		}
 
 		public bool isDone { get { return done; } }
