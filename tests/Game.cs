@@ -33,6 +33,7 @@ static partial class Game
 		string dir = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(dir, "src", "Resources"))) dir = Path.GetDirectoryName(dir);
 		Host.ResourcesFolder = Path.Combine(dir, "src", "Resources");
+		RKDictionary.storageAddress = "http://127.0.0.1:1/";
 		Answers.Logged.Clear();
 		SoomlaStore.MarketPays = false;
 		named.Clear();

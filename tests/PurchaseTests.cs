@@ -72,12 +72,11 @@ public class PurchaseTests
 		Host.Frame();
 		Assert.False(Game.O("Limit Panel").activeSelf);
 		Assert.False(Game.O("Buy White Load").activeSelf);
-		using (var server = new StorageServer(Game.Data)) {
-			RKDictionary.storageAddress = server.Address;
-			var store = Game.Obj("Banner Load", null, typeof(RKBannerLoad)).GetComponent<RKBannerLoad>();
-			store.banner = Game.Obj("Banner", null, typeof(RawImage), typeof(Button));
-			store.loadingCircle = Game.Obj("Banner Circle", null, typeof(Image), typeof(RKFadeOut));
-			store.whitePanel = Game.Obj("Banner White", null, typeof(Image), typeof(RKFadeOut));
+		using (new StoreTests.Bucket()) {
+			Host.Load("Bazaarche");
+			Host.Frame();
+			Game.C<RKCreditsControl>("RKCreditsControl").openStore();
+			Game.LoadedAfterFrame("Buy");
 			Host.Frame();
 			Host.Press(KeyCode.Escape);
 			Host.Frame();
