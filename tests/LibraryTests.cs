@@ -121,22 +121,34 @@ public class LibraryTests
 		Open("RecordsList");
 		Assert.True(Game.O("No Records").activeSelf);
 		Open("Home");
-		Download("dl", 0);
-		Record("dl_1", 2);
-		string rid = "rkvitamin30_1", d = Record(rid, 0);
-		Host.MicrophoneInput = new float[16000];
+		Record("rkvitamin30_1", 2);
+		Game.OpenDownloadedSong("dl");
+		Host.MicrophoneInput = new float[32000];
 		Array.Fill(Host.MicrophoneInput, 0.25f);
-		AudioClip mic = Microphone.Start(null, false, 1, 16000);
-		Host.Run(1f);
-		for (int v = 1; v <= 2; v++) new SavWav().Save(d + rid + "Voice" + v + "Record.wav", mic, 1f);
-		PlayerPrefs.SetInt(rid + "Last Save", 2);
-		foreach (var (key, value) in new[] { ("MusicVol", 0.5f), ("Voice1Vol", 0.7f), ("Voice2Vol", 0.3f), ("musicDelay", 0.02f), ("voice1Delay", 0.04f), ("voice2Delay", 0.06f) })
-			PlayerPrefs.SetFloat(rid + key, value);
-		PlayerPrefs.SetString(rid + "AssignedEffectForVoice1", "Chorus");
-		PlayerPrefs.SetString(rid + "AssignedEffectForVoice2", "Reverb");
-		foreach (var (i, id, scene) in new[] { (2, "dl", "Custom"), (1, "rkvitamin30", "rkvitamin30") }) {
+		var settings = Game.C<RKSettingsPanel>("Settings Panel");
+		foreach (var (voice, volume, effect) in new[] { (1, 0.7f, "Chorus"), (2, 0.3f, "Reverb") }) {
+			Game.Slot(voice);
+			Game.TakeToEnd();
+			settings.openPanel();
+			Host.Frame();
+			Game.C<Slider>("Voice Volume").value = volume;
+			Game.C<Slider>("Music Volume").value = 0.5f;
+			Game.C<Toggle>(effect).isOn = true;
+			settings.gameObject.SetActive(false);
+		}
+		Game.C<RKSyncPanel>("Sync Panel").openPanel();
+		Host.Frame();
+		Game.Click("Music Forward", Game.C<RKSync>("Music Forward").syncMusic);
+		Game.Click("Voice1 Forward", Game.C<RKSync>("Voice1 Forward").syncVoice1);
+		Game.C<RKSyncPanel>("Sync Panel").setAndExit();
+		var saving = Game.C<RKSavingPanel>("Saving Panel");
+		saving.openPanel();
+		Host.Frame();
+		Game.Click("Saving Panel Confirm", saving.SaveRecord);
+		Host.RunUntil(() => Game.O("Saving Panel Done").activeSelf, 1f);
+		foreach (var (i, id, scene) in new[] { (2, "rkvitamin30", "rkvitamin30"), (1, "dl", "Custom") }) {
 			Open("RecordsList");
-			Assert.Equal("JADEH (2) DL NAME (0)", T(Row("Record List", 1), 2) + " " + T(Row("Record List", 2), 2));
+			Assert.Equal("NAME (1) JADEH (0)", T(Row("Record List", 1), 2) + " " + T(Row("Record List", 2), 2));
 			Game.Click(Child(Row("Record List", i), 0), Game.C<RKRecordsSeek>("Records").OpenFreeSong);
 			Assert.True(Game.O("Waiting").activeSelf);
 			Assert.Equal(id, RKDataTransfer.instance.songID);
@@ -145,13 +157,20 @@ public class LibraryTests
 		}
 		AudioSource v1 = Game.C<AudioSource>("Recording Player"), v2 = Game.C<AudioSource>("Recording Player2");
 		Host.RunUntil(() => v1.clip != null && v2.clip != null, 1f);
-		Assert.Equal(16000, v1.clip.samples);
+		Assert.Equal(32000, v1.clip.samples);
+		Assert.Equal(0.25f, Samples(v2.clip)[100], 3);
 		Assert.Equal(new[] { 0.5f, 0.7f, 0.3f }, new[] { Game.C<AudioSource>("Music Player").volume, v1.volume, v2.volume });
 		var sync = Game.C<RKSyncData>("Synce Data");
-		Assert.Equal(new[] { 0.02f, 0.04f, 0.06f }, new[] { sync.musicDelay, sync.voice1Delay, sync.voice2Delay });
+		Assert.Equal(new[] { 0.01f, 0.07f, 0f }, new[] { sync.musicDelay, sync.voice1Delay, sync.voice2Delay });
 		Assert.Equal(new[] { "Chorus", "Reverb" }, new[] { v1.outputAudioMixerGroup.name, v2.outputAudioMixerGroup.name });
 		Assert.True(v1.GetComponent<AudioChorusFilter>().enabled);
 		Assert.False(v2.GetComponent<AudioChorusFilter>().enabled);
+	}
+
+	static float[] Samples(AudioClip clip) {
+		var data = new float[clip.samples];
+		clip.GetData(data, 0);
+		return data;
 	}
 
 	[Fact]

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using Fabric.Answers;
 using PersianSupportForSilverlight;
+using Soomla.Store;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -22,19 +23,9 @@ public class MixTests
 		return RKDataTransfer.instance.recordID;
 	}
 
-	static void Slot(bool voice2) {
-		var panel = C<RKRecordsPanel>("Records Panel");
-		panel.openPanel();
-		Host.Frame();
-		if (voice2) panel.switchtoVoice2(); else panel.switchtoVoice1();
-		panel.closePanel();
-	}
-
 	static AudioSource Take(Action whileRecording = null) {
 		Host.MicrophoneInput = Enumerable.Range(0, 32000).Select(i => i / 64000f).ToArray();
-		Game.Click("Recorder", C<Button>("Recorder").onClick.Invoke);
-		Host.Frame();
-		C<RKRecordingPanel>("Recording Panel").recordNow();
+		Game.RecordCommand();
 		whileRecording?.Invoke();
 		var player = C<AudioSource>(C<RKRecorder>("Recorder").recordingOnVoice2 ? "Recording Player2" : "Recording Player");
 		Host.RunUntil(() => player.clip != null, 5);
@@ -73,14 +64,14 @@ public class MixTests
 		Assert.Equal((true, "Chorus"), (voice1.GetComponent<AudioChorusFilter>().enabled, PlayerPrefs.GetString(r + "AssignedEffectForVoice1")));
 
 		Settings(false);
-		Slot(true);
+		Game.Slot(2);
 		Settings(true);
 		Assert.False(reverb.isOn || chorus.isOn);
 		C<Slider>("Voice Volume").value = 0.3f;
 		Assert.Equal((0.3f, 0.7f, 0.3f), (voice2.volume, voice1.volume, PlayerPrefs.GetFloat(r + "Voice2Vol")));
 		Assert.Equal("Reverb", voice1.outputAudioMixerGroup.name);
 		Settings(false);
-		Slot(false);
+		Game.Slot(1);
 		Settings(true);
 		Assert.True(reverb.isOn && chorus.isOn);
 		Assert.Equal(0.7f, C<Slider>("Voice Volume").value);
@@ -226,7 +217,13 @@ public class MixTests
 		foreach (bool disabled in new[] { false, true }) {
 			Game.New();
 			AdadPlugin.BannerShown = false;
-			if (disabled) PlayerPrefs.SetInt("Ads Disabled", 1);
+			if (disabled) {
+				Host.Load("Home");
+				Host.Frame();
+				SoomlaStore.MarketPays = true;
+				StoreInventory.BuyItem(LocalStoreAssets.STARTER_ID);
+				SoomlaStore.MarketPays = false;
+			}
 			Game.OpenDownloadedSong("s1");
 			Host.Frame();
 			var logged = Answers.Logged.Single(e => e.Key == "Most Recorded Song").Value;

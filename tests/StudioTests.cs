@@ -23,13 +23,38 @@ static partial class Game
 		LoadedAfterFrame("Custom");
 		Host.RunUntil(() => C<AudioSource>("Music Player").clip != null, 1f);
 	}
+
+	// A button whose script listens to its click.
+	public static void Press(string button) { Click(button, C<Button>(button).onClick.Invoke); }
+
+	public static void Slot(int voice) {
+		var records = C<RKRecordsPanel>("Records Panel");
+		records.openPanel();
+		Host.Frame();
+		Click("Voice" + voice + " Toggle", voice == 2 ? records.switchtoVoice2 : records.switchtoVoice1);
+		records.closePanel();
+	}
+
+	// Starts or stops a take through the recorder's panels.
+	public static void RecordCommand() {
+		string panel = Microphone.IsRecording(null) ? "Recording Finish Panel" : "Recording Panel";
+		Press("Recorder");
+		Assert.True(O(panel).activeSelf);
+		Host.Frame();
+		Click(panel, C<RKRecordingPanel>(panel).recordNow);
+		Assert.False(O(panel).activeSelf);
+	}
+
+	public static void TakeToEnd() {
+		RecordCommand();
+		Host.RunUntil(() => !C<AudioSource>("Music Player").isPlaying, 3f);
+		Host.Frame();
+	}
 }
 
 public class StudioTests
 {
 	static AudioSource Player(string name) { return Game.C<AudioSource>(name); }
-
-	static void Press(string button) { Game.Click(button, Game.C<Button>(button).onClick.Invoke); }
 
 	static Color Colour(string button) { return Game.C<Image>(button).color; }
 
@@ -39,29 +64,6 @@ public class StudioTests
 		var samples = new float[clip.samples];
 		clip.GetData(samples, 0);
 		return samples;
-	}
-
-	static void RecordCommand() {
-		string panel = Microphone.IsRecording(null) ? "Recording Finish Panel" : "Recording Panel";
-		Press("Recorder");
-		Assert.True(Game.O(panel).activeSelf);
-		Host.Frame();
-		Game.Click(panel, Game.C<RKRecordingPanel>(panel).recordNow);
-		Assert.False(Game.O(panel).activeSelf);
-	}
-
-	static void TakeToEnd() {
-		RecordCommand();
-		Host.RunUntil(() => !Player("Music Player").isPlaying, 3f);
-		Host.Frame();
-	}
-
-	static void Slot(int voice) {
-		var records = Game.C<RKRecordsPanel>("Records Panel");
-		records.openPanel();
-		Host.Frame();
-		Game.Click("Voice" + voice + " Toggle", voice == 2 ? records.switchtoVoice2 : records.switchtoVoice1);
-		records.closePanel();
 	}
 
 	[Fact]
@@ -91,9 +93,9 @@ public class StudioTests
 		var pause = Game.C<RKPause>("Pause");
 		var slider = Game.C<Slider>("Slider");
 		Color pressed = Game.C<Button>("Play").colors.pressedColor;
-		RecordCommand();
-		Press("Pause");
-		Press("Stop");
+		Game.RecordCommand();
+		Game.Press("Pause");
+		Game.Press("Stop");
 		Assert.True(music.isPlaying && !pause.isPaused);
 		Host.RunUntil(() => !music.isPlaying, 3f);
 		Host.Frame();
@@ -104,17 +106,17 @@ public class StudioTests
 		for (int i = 0; i < 2; i++) Game.Click("Voice1 Forward", Game.C<RKSync>("Voice1 Forward").syncVoice1);
 		Game.C<RKSyncPanel>("Sync Panel").setAndExit();
 
-		Press("Play");
+		Game.Press("Play");
 		Assert.True(music.isPlaying && voice.isPlaying && !Player("Recording Player2").isPlaying);
 		Assert.Equal((sync.musicDelay, sync.voice1Delay), (music.time, voice.time));
 		Assert.Equal(pressed, Colour("Play"));
 		Host.Run(0.5f);
-		Press("Pause");
+		Game.Press("Pause");
 		Assert.True(pause.isPaused && !music.isPlaying && !voice.isPlaying);
 		Assert.Equal((Color.white, pressed), (Colour("Play"), Colour("Pause")));
 		Host.Frame();
 		Assert.Equal((music.time - sync.musicDelay) / music.clip.length, slider.normalizedValue, 1e-4f);
-		Press("Play");
+		Game.Press("Play");
 		Assert.True(!pause.isPaused && music.isPlaying && voice.isPlaying);
 		Assert.Equal((pressed, Color.white), (Colour("Play"), Colour("Pause")));
 
@@ -125,12 +127,12 @@ public class StudioTests
 		Assert.Equal(0.2f * music.clip.length + sync.musicDelay, music.time, 1e-4f);
 		Assert.Equal(sync.voice1Delay - sync.musicDelay, voice.time - music.time, 1e-4f);
 
-		Press("Stop");
+		Game.Press("Stop");
 		Assert.False(music.isPlaying || voice.isPlaying);
 		Assert.Equal((sync.musicDelay, sync.voice1Delay), (music.time, voice.time));
 		Assert.Equal(Color.white, Colour("Play"));
 
-		Press("Play");
+		Game.Press("Play");
 		Host.RunUntil(() => !music.isPlaying, 3f);
 		Host.Frame();
 		Assert.Equal(0f, music.time);
@@ -148,7 +150,7 @@ public class StudioTests
 		var settings = Game.C<RKSettingsPanel>("Settings Panel");
 		var bar = Game.C<Image>("Record Bar");
 		foreach (int slot in new[] { 2, 1 }) {
-			Slot(slot);
+			Game.Slot(slot);
 			Host.Frame();
 			Assert.Equal(slot == 2, recorder.recordingOnVoice2);
 			Assert.Equal("VOICE" + slot, recorder.state.text);
@@ -157,19 +159,19 @@ public class StudioTests
 			settings.gameObject.SetActive(false);
 		}
 
-		RecordCommand();
+		Game.RecordCommand();
 		Assert.True(Microphone.IsRecording(null) && music.isPlaying);
 		Assert.Equal((16000, 32000), (recorder.recordClip.frequency, recorder.recordClip.samples));
 		Host.Run(1f);
 		Assert.Equal(music.time / music.clip.length, bar.fillAmount, 0.01f);
-		RecordCommand();
+		Game.RecordCommand();
 		Assert.False(Microphone.IsRecording(null) || music.isPlaying);
 		Assert.Same(recorder.recordClip, voice.clip);
 		Assert.Equal(mic[..16000], Samples(voice.clip)[..16000]);
 		Host.Frame();
 		Assert.Equal(1f, bar.fillAmount);
 
-		RecordCommand();
+		Game.RecordCommand();
 		Assert.Null(voice.clip);
 		Host.RunUntil(() => !Microphone.IsRecording(null), 3f);
 		Assert.True(music.isPlaying);
@@ -177,7 +179,7 @@ public class StudioTests
 		Host.Frame();
 		Assert.Same(recorder.recordClip, voice.clip);
 		Assert.Equal(mic[..32000], Samples(voice.clip));
-		Slot(2);
+		Game.Slot(2);
 		Game.Frames(3);
 		Assert.Null(Player("Recording Player2").clip);
 		Assert.Same(recorder.recordClip, voice.clip);
@@ -195,9 +197,9 @@ public class StudioTests
 		float[][] mic = { Signal(0.5f), Signal(-0.8f) };
 		Func<int, string> wav = voice => RKDictionary.savePath + "song1_1/song1_1Voice" + voice + "Record.wav";
 		for (int voice = 1; voice <= 2; voice++) {
-			Slot(voice);
+			Game.Slot(voice);
 			Host.MicrophoneInput = mic[voice - 1];
-			TakeToEnd();
+			Game.TakeToEnd();
 			saving.openPanel();
 			Host.Frame();
 			Game.Click("Saving Panel Confirm", saving.SaveRecord);
