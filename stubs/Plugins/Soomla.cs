@@ -13,10 +13,8 @@ namespace Soomla.Store {
 	}
 
 	public abstract class VirtualItem {
-		public string Name { get; }
-		public string Description { get; }
 		public string ItemId { get; }
-		protected VirtualItem(string name, string description, string itemId) { Name = name; Description = description; ItemId = itemId; }
+		protected VirtualItem(string name, string description, string itemId) { ItemId = itemId; }
 	}
 
 	public abstract class PurchaseType { }
@@ -31,8 +29,7 @@ namespace Soomla.Store {
 	}
 
 	public abstract class PurchasableVirtualItem : VirtualItem {
-		public PurchaseType PurchaseType { get; }
-		protected PurchasableVirtualItem(string name, string description, string itemId, PurchaseType purchaseType) : base(name, description, itemId) { PurchaseType = purchaseType; }
+		protected PurchasableVirtualItem(string name, string description, string itemId, PurchaseType purchaseType) : base(name, description, itemId) { }
 	}
 
 	public abstract class VirtualGood : PurchasableVirtualItem {

@@ -9,15 +9,13 @@ using System.Threading;
 public class StorageServer : IDisposable {
 	readonly string root;
 	readonly TcpListener listener;
-	public int Port { get; }
 	public string Address { get; }
 
 	public StorageServer(string folder, int port = 0) {
-		root = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+		root = Path.GetFullPath(folder);
 		listener = new TcpListener(IPAddress.Loopback, port);
 		listener.Start();
-		Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		Address = "http://127.0.0.1:" + Port + "/";
+		Address = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
 		new Thread(AcceptLoop) { IsBackground = true }.Start();
 	}
 
@@ -31,51 +29,35 @@ public class StorageServer : IDisposable {
 		} catch (Exception) { }
 	}
 
+	// A GET of "/" answers 200, so that as the HTTP proxy it stands for the internet; "/<path>" answers the file or 404.
 	void Handle(TcpClient client) {
 		try {
 			using (client) {
 				NetworkStream stream = client.GetStream();
-				string head = ReadHead(stream);
-				if (head == null) return;
-				string[] parts = head.Split("\r\n")[0].Split(' ');
-				if (parts.Length < 3) { Send(stream, 400, "text/plain", Encoding.ASCII.GetBytes("bad request"), false); return; }
-				bool isHead = parts[0] == "HEAD";
-				if (parts[0] != "GET" && !isHead) { Send(stream, 405, "text/plain", Encoding.ASCII.GetBytes("method not allowed"), false); return; }
-				string target = parts[1];
-				if (target.StartsWith("http://") || target.StartsWith("https://")) target = new Uri(target).AbsolutePath;
-				int cut = target.IndexOfAny(new[] { '?', '#' });
-				if (cut >= 0) target = target.Substring(0, cut);
+				string target = ReadHead(stream).Split(' ')[1];
+				if (target.StartsWith("http://")) target = new Uri(target).AbsolutePath;
 				string path = Uri.UnescapeDataString(target).TrimStart('/');
-				if (path == "") { Send(stream, 200, "text/plain", Encoding.ASCII.GetBytes("ok"), isHead); return; }
-				string full = Path.GetFullPath(Path.Combine(root, path));
-				if (Array.IndexOf(path.Split('/', '\\'), "..") >= 0 || !full.StartsWith(root, StringComparison.Ordinal) || !File.Exists(full)) {
-					Send(stream, 404, "text/plain", Encoding.ASCII.GetBytes("not found"), isHead);
-					return;
-				}
-				Send(stream, 200, "application/octet-stream", File.ReadAllBytes(full), isHead);
+				string file = Path.Combine(root, path);
+				if (path == "") Send(stream, "200 OK", Encoding.ASCII.GetBytes("ok"));
+				else if (File.Exists(file)) Send(stream, "200 OK", File.ReadAllBytes(file));
+				else Send(stream, "404 Not Found", Encoding.ASCII.GetBytes("not found"));
 			}
 		} catch (Exception) { }
 	}
 
 	static string ReadHead(NetworkStream stream) {
-		var buffer = new MemoryStream();
-		int last = 0;
-		while (buffer.Length < 65536) {
+		var head = new StringBuilder();
+		while (!head.ToString().EndsWith("\r\n\r\n")) {
 			int b = stream.ReadByte();
-			if (b < 0) return null;
-			buffer.WriteByte((byte)b);
-			last = last << 8 | b;
-			if (last == 0x0D0A0D0A || (last & 0xFFFF) == 0x0A0A) return Encoding.UTF8.GetString(buffer.ToArray());
+			if (b < 0) throw new EndOfStreamException();
+			head.Append((char)b);
 		}
-		return null;
+		return head.ToString();
 	}
 
-	static void Send(NetworkStream stream, int code, string type, byte[] body, bool headOnly) {
-		string reason = code == 200 ? "OK" : code == 404 ? "Not Found" : code == 405 ? "Method Not Allowed" : "Bad Request";
-		string head = "HTTP/1.1 " + code + " " + reason + "\r\nContent-Type: " + type + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n";
-		stream.Write(Encoding.ASCII.GetBytes(head));
-		if (!headOnly) stream.Write(body);
-		stream.Flush();
+	static void Send(NetworkStream stream, string status, byte[] body) {
+		stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
+		stream.Write(body);
 	}
 
 	public void Dispose() {

@@ -116,7 +116,6 @@ namespace UnityEngine
 	{
 		readonly string content;
 		internal TextAsset(string text) { content = text; }
-		public string text { get { return content; } }
 		public override string ToString() { return content; }
 	}
 

@@ -33,7 +33,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum AudioType { UNKNOWN = 0, MPEG = 13, WAV = 20 }
+	public enum AudioType { UNKNOWN = 0, WAV = 20 }
 
 	public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
 
