@@ -158,19 +158,13 @@ public class LibraryTests
 		AudioSource v1 = Game.C<AudioSource>("Recording Player"), v2 = Game.C<AudioSource>("Recording Player2");
 		Host.RunUntil(() => v1.clip != null && v2.clip != null, 1f);
 		Assert.Equal(32000, v1.clip.samples);
-		Assert.Equal(0.25f, Samples(v2.clip)[100], 3);
+		Assert.Equal(0.25f, Game.Samples(v2.clip)[100], 3);
 		Assert.Equal(new[] { 0.5f, 0.7f, 0.3f }, new[] { Game.C<AudioSource>("Music Player").volume, v1.volume, v2.volume });
 		var sync = Game.C<RKSyncData>("Synce Data");
 		Assert.Equal(new[] { 0.01f, 0.07f, 0f }, new[] { sync.musicDelay, sync.voice1Delay, sync.voice2Delay });
 		Assert.Equal(new[] { "Chorus", "Reverb" }, new[] { v1.outputAudioMixerGroup.name, v2.outputAudioMixerGroup.name });
 		Assert.True(v1.GetComponent<AudioChorusFilter>().enabled);
 		Assert.False(v2.GetComponent<AudioChorusFilter>().enabled);
-	}
-
-	static float[] Samples(AudioClip clip) {
-		var data = new float[clip.samples];
-		clip.GetData(data, 0);
-		return data;
 	}
 
 	[Fact]

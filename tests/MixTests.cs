@@ -135,8 +135,7 @@ public class MixTests
 	static int I16(byte[] b, int at) { return BitConverter.ToInt16(b, at); }
 
 	static float At(AudioClip clip, double seconds) {
-		var data = new float[clip.samples * clip.channels];
-		clip.GetData(data, 0);
+		float[] data = Game.Samples(clip);
 		int i = (int)(seconds * clip.frequency);
 		return i < clip.samples ? data[i * clip.channels] : 0f;
 	}

@@ -45,6 +45,13 @@ static partial class Game
 		Assert.False(O(panel).activeSelf);
 	}
 
+	// A clip's interleaved samples.
+	public static float[] Samples(AudioClip clip) {
+		var samples = new float[clip.samples * clip.channels];
+		clip.GetData(samples, 0);
+		return samples;
+	}
+
 	public static void TakeToEnd() {
 		RecordCommand();
 		Host.RunUntil(() => !C<AudioSource>("Music Player").isPlaying, 3f);
@@ -60,11 +67,6 @@ public class StudioTests
 
 	static float[] Signal(float amplitude) { return Enumerable.Range(0, 40000).Select(i => amplitude * (float)Math.Sin(i * 0.05)).ToArray(); }
 
-	static float[] Samples(AudioClip clip) {
-		var samples = new float[clip.samples];
-		clip.GetData(samples, 0);
-		return samples;
-	}
 
 	[Fact]
 	public void J6_StudioLoadsTheDownloadedSong() {
@@ -167,7 +169,7 @@ public class StudioTests
 		Game.RecordCommand();
 		Assert.False(Microphone.IsRecording(null) || music.isPlaying);
 		Assert.Same(recorder.recordClip, voice.clip);
-		Assert.Equal(mic[..16000], Samples(voice.clip)[..16000]);
+		Assert.Equal(mic[..16000], Game.Samples(voice.clip)[..16000]);
 		Host.Frame();
 		Assert.Equal(1f, bar.fillAmount);
 
@@ -178,7 +180,7 @@ public class StudioTests
 		Host.RunUntil(() => !music.isPlaying, 1f);
 		Host.Frame();
 		Assert.Same(recorder.recordClip, voice.clip);
-		Assert.Equal(mic[..32000], Samples(voice.clip));
+		Assert.Equal(mic[..32000], Game.Samples(voice.clip));
 		Game.Slot(2);
 		Game.Frames(3);
 		Assert.Null(Player("Recording Player2").clip);
