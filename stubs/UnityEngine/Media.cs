@@ -216,6 +216,7 @@ namespace UnityEngine
 		internal static int pending;
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool done;
+		long frameStarted = -1;
 		byte[] data = new byte[0];
 		string failure;
 		AudioClip clip;
@@ -228,6 +229,7 @@ namespace UnityEngine
 				done = true;
 				return;
 			}
+			frameStarted = World.frame;
 			Interlocked.Increment(ref pending);
 			// A thread of its own, so that a busy thread pool does not hold the request up.
 			new Thread(() => {
@@ -245,11 +247,12 @@ namespace UnityEngine
 			}) { IsBackground = true }.Start();
 		}
 
-		public bool isDone { get { return done; } }
-		public string error { get { return done ? failure : null; } }
+		// As in Unity, a web request is done at the earliest in the frame after the one that started it.
+		public bool isDone { get { return done && World.frame > frameStarted; } }
+		public string error { get { return isDone ? failure : null; } }
 		public byte[] bytes { get { return data; } }
 		public string text { get { return Encoding.UTF8.GetString(data); } }
-		public float progress { get { return done ? 1f : 0f; } }
+		public float progress { get { return isDone ? 1f : 0f; } }
 		public Texture2D texture { get { return Texture2D.Decode(data); } }
 		public void LoadImageIntoTexture(Texture2D tex) {
 			Texture2D image = Texture2D.Decode(data);
