@@ -338,6 +338,15 @@ public class StoreTests
 		attempt(0);
 		Assert.Equal("JADEH", Txt(O("Done"), 1));
 		Assert.False(On("Wait"));
+
+		SoomlaStore.MarketPays = true;
+		StoreInventory.BuyItem(LocalStoreAssets.VIP_ID);
+		SoomlaStore.MarketPays = false;
+		rows = ToSongs(b);
+		open(1);
+		Click("Download", C<RKDownloadAndSave>("Download").downloadSave);
+		RunUntil(() => On("Done"));
+		Assert.Equal(new[] { 0, 1 }, new[] { P("Credits"), P("s2Downloaded") });
 	}
 
 	[Fact]
