@@ -53,10 +53,6 @@ public class RKLoadBannerLink : MonoBehaviour {
 	{
 		WWW w = new WWW(RKDictionary.storageAddress + "banner/link");
 		while(!w.isDone) yield return null;
-		string eventName = "Views Of Banner Link";
-		var parameters = new Dictionary<string, object>();
-		parameters.Add("Sponsor Url", url);
-		Answers.LogCustom(eventName, parameters);
 		string man = System.Text.Encoding.UTF8.GetString(w.bytes,3, w.bytes.Length - 3);
 		string[] items = man.Split('|');
 		string interactible = items[0];
@@ -81,5 +77,9 @@ public class RKLoadBannerLink : MonoBehaviour {
 			url = bazaarID;
 			isApp = true;
 		}
+		string eventName = "Views Of Banner Link";
+		var parameters = new Dictionary<string, object>();
+		parameters.Add("Sponsor Url", url);
+		Answers.LogCustom(eventName, parameters);
 	}
 }

@@ -200,6 +200,7 @@ public class StoreTests
 			int views = Logs("Views Of Banner Link");
 			Load("Bazaarche");
 			RunUntil(() => Logs("Views Of Banner Link") > views);
+			Assert.EndsWith((string)Answers.Logged.FindLast(e => e.Key == "Views Of Banner Link").Value["Sponsor Url"], url);
 			Click("Banner", Of<RKLoadBannerLink>().OpenURL);
 			Opened(url);
 		}
