@@ -18,16 +18,15 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		internal byte[] pixels;
-		public Texture2D(int width, int height) { Resize(width, height, new byte[width * height * 4]); }
-		internal void Resize(int w, int h, byte[] rgba) { width = w; height = h; pixels = rgba; }
+		public Texture2D(int width, int height) { Resize(width, height); }
+		internal void Resize(int w, int h) { width = w; height = h; }
 
 		// Bytes that are no image give an 8x8 texture, as in Unity.
 		internal static Texture2D Decode(byte[] bytes) {
 			var tex = new Texture2D(8, 8);
 			try {
 				ImageResult image = ImageResult.FromMemory(bytes, ColorComponents.RedGreenBlueAlpha);
-				tex.Resize(image.Width, image.Height, image.Data);
+				tex.Resize(image.Width, image.Height);
 			} catch (Exception) { }
 			return tex;
 		}
@@ -220,6 +219,7 @@ namespace UnityEngine
 		byte[] data = new byte[0];
 		string failure;
 		AudioClip clip;
+		Texture2D image;
 
 		public WWW(string url) {
 			if (url.StartsWith("file://")) {
@@ -253,11 +253,8 @@ namespace UnityEngine
 		public byte[] bytes { get { return data; } }
 		public string text { get { return Encoding.UTF8.GetString(data); } }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public Texture2D texture { get { return Texture2D.Decode(data); } }
-		public void LoadImageIntoTexture(Texture2D tex) {
-			Texture2D image = Texture2D.Decode(data);
-			tex.Resize(image.width, image.height, image.pixels);
-		}
+		public Texture2D texture { get { return image ?? (image = Texture2D.Decode(data)); } }
+		public void LoadImageIntoTexture(Texture2D tex) { tex.Resize(texture.width, texture.height); }
 		public AudioClip audioClip { get { return GetAudioClip(false); } }
 		public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(threeD, false); }
 		public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(threeD, stream, AudioType.UNKNOWN); }
