@@ -111,6 +111,11 @@ public class PurchaseTests
 		Host.Pause(false);
 		int start = PlayerPrefs.GetInt("startValue");
 		Assert.True(start >= 12);
+		Host.Run(10);
+		Game.Restart();
+		Host.Load("Home");
+		start = PlayerPrefs.GetInt("startValue");
+		Assert.InRange(start, 22, 24);
 		Host.Run(900.5f - start);
 		Assert.Equal(900, PlayerPrefs.GetInt("startValue"));
 		Assert.Equal(1, PlayerPrefs.GetInt("VIP_USER"));
@@ -118,6 +123,7 @@ public class PurchaseTests
 		Assert.Equal(0, PlayerPrefs.GetInt("VIP_USER"));
 		Assert.Equal(0, PlayerPrefs.GetInt("TimeLimitPackEnabled"));
 
+		SoomlaStore.MarketPays = true;
 		foreach (var (buy, end) in new (Func<RKBuyLimitPacks, Action>, int)[] { (l => l.buy1hour, 3600), (l => l.buy30min, 1800) }) {
 			Game.OpenBuy();
 			Game.Click("Limit Packs", buy(Game.C<RKBuyLimitPacks>("Limit Packs")));

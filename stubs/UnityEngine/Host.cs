@@ -18,6 +18,7 @@ namespace UnityEngine
 		// An empty world on a data folder: no objects or scenes, prefs read from the folder, clock and records at zero.
 		public static void Reset(string dataFolder) {
 			World.levelToLoad = null;
+			World.starting = true;
 			foreach (GameObject go in World.objects.ToArray()) if (go.transform.parent == null) World.Destroy(go);
 			World.scenes.Clear();
 			World.coroutines.Clear();
