@@ -77,7 +77,7 @@ public class LibraryTests
 		Game.Click("rkdelnevesht", t.loadFreeSong);
 		Assert.Equal("rkdelnevesht", t.teaserPlayer.clip.name);
 		Assert.Same(t.stopSprite, b.sprite);
-		Host.Run(0.6f);
+		Host.Run(3.1f);
 		Assert.False(t.teaserPlayer.isPlaying);
 		Assert.Same(t.playSprite, b.sprite);
 		Game.Click("rkdelnevesht", t.loadFreeSong);

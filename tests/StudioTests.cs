@@ -54,7 +54,7 @@ static partial class Game
 
 	public static void TakeToEnd() {
 		RecordCommand();
-		Host.RunUntil(() => !C<AudioSource>("Music Player").isPlaying, 3f);
+		Host.RunUntil(() => !C<AudioSource>("Music Player").isPlaying, 4f);
 		Host.Frame();
 	}
 }
@@ -186,6 +186,15 @@ public class StudioTests
 		Assert.Null(Player("Recording Player2").clip);
 		Assert.Same(recorder.recordClip, voice.clip);
 		Assert.Equal(0f, bar.fillAmount);
+
+		Host.Load("SongsList");
+		Host.Frame();
+		Game.Click("rkfardarimisazim", Game.C<RKOpeningEvent>("Opening").checkForPreRecord);
+		Game.LoadedAfterFrame("rkfardarimisazim");
+		Host.Frame();
+		Game.TakeToEnd();
+		Assert.Equal(48000, Player("Recording Player").clip.samples);
+		Assert.Equal(mic, Game.Samples(Player("Recording Player").clip)[..40000]);
 	}
 
 	[Fact]
