@@ -66,7 +66,7 @@ public class RKBannerLoad : MonoBehaviour
         loadingCircle.GetComponent<RKFadeOut>().enabled = true; 
         whitePanel.GetComponent<RKFadeOut>().enabled = true; 
         //Banner
-        Texture2D textur = new Texture2D(w.texture.width, w.texture.height);
+        Texture2D textur = new Texture2D(2, 2);
         w.LoadImageIntoTexture(textur);
         banner.GetComponent<RawImage>().texture = textur;
     }

@@ -63,7 +63,7 @@ public class RKCallDirectory : MonoBehaviour
         // length; the last entries belong to the current screen.
         dataTransfer.manifest.Add(man);
 
-        Texture2D frontPag = new Texture2D(w2.texture.width, w2.texture.height);
+        Texture2D frontPag = new Texture2D(2, 2);
         w2.LoadImageIntoTexture(frontPag);
         dataTransfer.front.Add(frontPag);
         dataTransfer.LastSceneName.Add(sceneTobeLoaded);

@@ -48,9 +48,8 @@ public class RKCustomLoad : MonoBehaviour {
 		string[] manif = man.Split('|');
 		songName.text = (manif[0]).ToUpper ();
 		producer.text = manif [1];
-		// The texture size is taken from the decoded image first, so the image loads at its own
-		// dimensions.
-		Texture2D textur = new Texture2D (w3.texture.width,w3.texture.height);
+		// LoadImageIntoTexture gives the texture the image's own size.
+		Texture2D textur = new Texture2D (2, 2);
 		w3.LoadImageIntoTexture (textur);
 		songImage.texture = textur;
 		// Assigning the clip is what ends the RKTimer wait and lets the total time appear.

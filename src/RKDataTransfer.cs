@@ -28,8 +28,9 @@ public class RKDataTransfer : MonoBehaviour {
 
 	void singleton(){
 		// A copy that arrives with a later scene destroys itself, keeping the first instance and
-		// its data.
+		// its data; it is hidden at once, so that lookups by name in the same frame find the first.
 		if (instance != null) {
+			gameObject.SetActive(false);
 			Destroy(gameObject);
 		} else {
 			instance = this;

@@ -99,7 +99,7 @@ public class RKDownloadAttempt : MonoBehaviour {
 			yield break;
 		}
 		
-		Texture2D texture = new Texture2D(w.texture.width, w.texture.height);
+		Texture2D texture = new Texture2D(2, 2);
 		w.LoadImageIntoTexture(texture);
 		
 		downloadPanel.transform.GetChild(0).GetChild(0).GetComponent<RawImage>().texture = texture;

@@ -157,10 +157,14 @@ public class RKExportWav : MonoBehaviour
         //Start writing
         isRecording = false;
 
-        // The writer field is cleared before the header is written so OnAudioFilterRead stops
-        // appending to the stream.
-        var closewriter = binwriter;
-        binwriter = null;
+        // The writer field is cleared under the lock before the header is written, so
+        // OnAudioFilterRead finishes its buffer and then stops appending to the stream.
+        BinaryWriter closewriter;
+        lock (this)
+        {
+            closewriter = binwriter;
+            binwriter = null;
+        }
 
         // Format 3 is IEEE float, matching the 32-bit floats written by OnAudioFilterRead.
         int subformat = 3;
@@ -214,6 +218,7 @@ public class RKExportWav : MonoBehaviour
         closewriter.Seek((int)pos, SeekOrigin.Begin);
 
         closewriter.Flush();
+        closewriter.Close();
 
         Debug.Log("stage4");
 
@@ -266,16 +271,19 @@ public class RKExportWav : MonoBehaviour
         { //write if recording
 
             // Guards the gap after the writer is detached but before isRecording has been read as
-            // false.
-            if (binwriter == null)
+            // false; the lock keeps the main thread from detaching it mid-buffer.
+            lock (this)
             {
-                return;
-            }
+                if (binwriter == null)
+                {
+                    return;
+                }
 
 
-            for (var i = 0; i < data.Length; i++)
-            {
-                binwriter.Write(data[i]);
+                for (var i = 0; i < data.Length; i++)
+                {
+                    binwriter.Write(data[i]);
+                }
             }
         }
 

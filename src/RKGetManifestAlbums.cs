@@ -35,7 +35,7 @@ public class RKGetManifestAlbums : MonoBehaviour {
 		banner.texture = front;
 		banner2.texture = front;
 		
-		string[] songItms = manifest.Split ('\n');
+		string[] songItms = manifest.Split (new[] {'\n'}, StringSplitOptions.RemoveEmptyEntries);
 		
 		int req = songItms.Length+1;
 		

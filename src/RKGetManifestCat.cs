@@ -77,10 +77,12 @@ public class RKGetManifestCat : MonoBehaviour {
 				if(w.error != null){
 					content.SetActive(false);
 					noConnection.SetActive(true);
+					yield break;
 				}
 				
-				Texture2D texture = new Texture2D (w.texture.width, w.texture.height);
+				Texture2D texture = new Texture2D (2, 2);
 				w.LoadImageIntoTexture (texture);
+				w.Dispose ();
 				
 				newGridItem.GetComponent<RawImage> ().texture = texture;
 				

@@ -77,12 +77,14 @@ public class RKGetManifestProd : MonoBehaviour {
 				if(w.error != null){
 					content.SetActive(false);
 					noConnection.SetActive(true);
+					yield break;
 				}
 			
 				newGridItem.transform.GetChild (0).GetComponent<Text> ().text = details [0];
 
-				Texture2D texture = new Texture2D (w.texture.width, w.texture.height);
+				Texture2D texture = new Texture2D (2, 2);
 				w.LoadImageIntoTexture (texture);
+				w.Dispose ();
 				
 				newGridItem.GetComponent<RawImage> ().texture = texture;
 				

@@ -54,9 +54,8 @@ public class RKLoadList : MonoBehaviour {
 				newSong.GetComponent<RKSongDataKeeper>().songID = songID;
 				newSong.GetComponent<RKSongDataKeeper>().songName = manif[0];
 				newSong.GetComponent<RKSongDataKeeper>().producer = manif[1];
-				// The texture takes the loaded image's size before the image data is copied into
-				// it.
-				Texture2D textur = new Texture2D(w2.texture.width, w2.texture.height);
+				// LoadImageIntoTexture gives the texture the loaded image's size.
+				Texture2D textur = new Texture2D(2, 2);
 				w2.LoadImageIntoTexture(textur);
 				newSong.transform.GetChild(0).GetComponent<RawImage>().texture = textur;
 				newSong.transform.GetChild (1).GetComponent<Text>().text = manif[0].ToUpper ();

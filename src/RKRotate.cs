@@ -7,7 +7,7 @@ using System.Collections;
 public class RKRotate : MonoBehaviour {
 
 	void OnEnable() {
-		StartCoroutine(rotate());
+		StartCoroutine("rotate");
 	}
 
 	void OnDisable() {

@@ -50,21 +50,21 @@ public class RKSongTeaserPlayer : MonoBehaviour {
 			string address = "Free Songs/" + handle;
 			teaserPlayer.clip = Resources.Load (address) as AudioClip;
 			teaserPlayer.Play();
-			StartCoroutine (reSpriteClip());
+			StartCoroutine ("reSpriteClip");
 			playingButton.transform.GetChild (0).GetComponent<Image>().sprite = stopSprite;
 			playingButton.transform.GetChild (0).GetComponent<Image>().color = new Color32(255, 109, 109, 255);
 			isPlayingCurrent = true;
 			return;
 		}else{
 			if(playingButton.name == EventSystem.current.currentSelectedGameObject.name){
-				StopCoroutine ("reSprite");
+				StopCoroutine ("reSpriteClip");
 				playingButton.transform.GetChild (0).GetComponent<Image>().color = new Color (1f, 1f, 1f);
 				playingButton.transform.GetChild (0).GetComponent<Image>().sprite = playSprite;
 				teaserPlayer.Stop();
 				isPlayingCurrent = false;
 				return;
 			}else{
-				StopCoroutine ("reSprite");
+				StopCoroutine ("reSpriteClip");
 				playingButton.transform.GetChild (0).GetComponent<Image>().color = new Color (1f, 1f, 1f);
 				playingButton.transform.GetChild (0).GetComponent<Image>().sprite = playSprite;
 				isPlayingCurrent = false;
@@ -76,7 +76,7 @@ public class RKSongTeaserPlayer : MonoBehaviour {
 	}
 
 	public void StreamTeaser(){
-		StartCoroutine (StreamClip());
+		StartCoroutine ("StreamClip");
 	}
 
 	/// <summary>
@@ -112,6 +112,7 @@ public class RKSongTeaserPlayer : MonoBehaviour {
 					playingButton.transform.GetChild (1).GetComponent<CanvasRenderer>().SetAlpha (1f);
 					playingButton.transform.GetChild (0).gameObject.SetActive (false);
 					isPlayingCurrent = false;
+					w.Dispose();
 					yield break;
 				}
 
@@ -133,7 +134,7 @@ public class RKSongTeaserPlayer : MonoBehaviour {
 			playingButton.transform.GetChild (1).GetComponent<Image>().sprite = stopSprite;
 			teaserPlayer.clip = playingButton.transform.parent.GetComponent<RKSongDataKeeper>().clip;
 			teaserPlayer.Play();
-			StartCoroutine (reSprite());
+			StartCoroutine ("reSprite");
 			w.Dispose();
 			yield break;
 		}else{
@@ -149,6 +150,9 @@ public class RKSongTeaserPlayer : MonoBehaviour {
 				}
 			}else{
 				StopCoroutine ("reSprite");
+				// The other row's download, if one is still running, is stopped and released.
+				StopCoroutine ("StreamClip");
+				w.Dispose();
 				teaserPlayer.Stop();
 				playingButton.transform.GetChild (1).GetComponent<CanvasRenderer>().SetAlpha (1f);
 				playingButton.transform.GetChild (0).gameObject.SetActive (false);
@@ -181,7 +185,7 @@ public class RKSongTeaserPlayer : MonoBehaviour {
 				teaserPlayer.clip = w.GetAudioClip (false, true);
 			}
 			teaserPlayer.Play();
-			StartCoroutine (reSpriteClip());
+			StartCoroutine ("reSpriteClip");
 			yield break;
 		}else{
 			if (playingButton.transform.parent.name == EventSystem.current.currentSelectedGameObject.transform.parent.name){
@@ -229,7 +233,7 @@ public class RKSongTeaserPlayer : MonoBehaviour {
 				teaserPlayer.clip = w.GetAudioClip (false, true);
 			}
 			teaserPlayer.Play();
-			StartCoroutine (reSpriteClipDownloaded());
+			StartCoroutine ("reSpriteClipDownloaded");
 			yield break;
 		}else{
 			if (playingButton.transform.parent.name == EventSystem.current.currentSelectedGameObject.transform.parent.name){

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using Fabric.Answers;
 using Soomla.Store;
 using UnityEngine;
@@ -221,7 +223,7 @@ public class StoreTests
 	[Fact]
 	public void J18_SectionsListItemsAndGoBack() {
 		using var b = Fresh();
-		foreach (string p in ("cat:رپ|c1\nپاپ|c2\n;c1:" + SongList + ";prod:Ali|p1;p1:Ali|p1;p1albums:Jadeh|10-20-30-255|a1\nShab|1-2-3-4|a2").Split(';')) {
+		foreach (string p in ("cat:رپ|c1\nپاپ|c2\n;c1:" + SongList + ";prod:Ali|p1;p1:Ali|p1;p1albums:Jadeh|10-20-30-255|a1\nShab|1-2-3-4|a2\n").Split(';')) {
 			string[] f = p.Split(':');
 			b.Put(f[0] + "/manifest", f[1]);
 			b.Put(f[0] + "/front");
@@ -293,6 +295,24 @@ public class StoreTests
 		Assert.False(player.isPlaying);
 		Assert.Null(keep[2].clip);
 		Assert.Equal(3, Logs("Most Listened Song"));
+
+		// A server that never answers holds a download open: a second click on its row, or a
+		// frame, starts no other; a click on another row ends it.
+		click(0);
+		using var hang = new TcpListener(IPAddress.Loopback, 0);
+		hang.Start();
+		RKDictionary.storageAddress = "http://" + hang.LocalEndpoint + "/";
+		click(2);
+		Frame();
+		click(2);
+		using TcpClient request = hang.AcceptTcpClient();
+		Thread.Sleep(100);
+		Assert.False(hang.Pending());
+		click(0);
+		Run(0.5f);
+		click(0);
+		Assert.False(player.isPlaying);
+		Assert.Equal(5, Logs("Most Listened Song"));
 	}
 
 	[Fact]
