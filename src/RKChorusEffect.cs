@@ -24,7 +24,7 @@ public class RKChorusEffect : MonoBehaviour {
 		dataTransfer = GameObject.Find("Data Transfer").GetComponent<RKDataTransfer>();
 		recordingPlayer = GameObject.Find("Recording Player").GetComponent<AudioSource>();
 		recordingPlayer2 = GameObject.Find("Recording Player2").GetComponent<AudioSource>();
-		recorderBtn = GameObject.Find("Recorder") as GameObject;
+		recorderBtn = GameObject.Find("Recorder");
 		
 		this.gameObject.GetComponent<UnityEngine.UI.Toggle>().onValueChanged.AddListener(delegate {
 			AssignEffect();

@@ -46,7 +46,7 @@ public class RKCustomLoad : MonoBehaviour {
 		string man = w.text;
 		// The manifest is "name|producer". Fewer than two fields throws an index error here.
 		string[] manif = man.Split('|');
-		songName.text = (manif[0]).ToUpper ();
+		songName.text = manif[0].ToUpper ();
 		producer.text = manif [1];
 		// LoadImageIntoTexture gives the texture the image's own size.
 		Texture2D textur = new Texture2D (2, 2);

@@ -32,7 +32,7 @@ public class RKDownloadManager : MonoBehaviour {
 		
 		List<DirectoryInfo> listOfDir = dir.GetDirectories().OrderByDescending(d => d.LastWriteTime).ToList();
 		
-		if (listOfDir.ToArray().Length == 0) {
+		if (listOfDir.Count == 0) {
 			
 			noDownloads.SetActive (true);
 			

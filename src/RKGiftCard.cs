@@ -116,39 +116,39 @@ public class RKGiftCard : MonoBehaviour {
 			PlayerPrefs.SetInt(giftCode + "used", 1);
 			PlayerPrefs.SetInt("Credits", PlayerPrefs.GetInt("Credits") + amount);
 			PlayerPrefs.SetInt("TotalCredits",PlayerPrefs.GetInt("TotalCredits") + amount);
-			PersianMaker obj = new PersianMaker();
-			message = obj.ToPersian(message);
+			PersianMaker persian = new PersianMaker();
+			message = persian.ToPersian(message);
 			message = message.Substring(1);
 
 
-			(success.transform.GetChild(0)).GetComponent<Text>().text =  message;
-			(success.transform.GetChild(2)).GetComponent<Text>().text = "+" + amount.ToString();
+			success.transform.GetChild(0).GetComponent<Text>().text =  message;
+			success.transform.GetChild(2).GetComponent<Text>().text = "+" + amount.ToString();
 			if(telegramID != "0")
 			{
-				string temp2 = obj.ToPersian(message2);
-				temp2 = temp2.Substring(1);
-				(success.transform.GetChild(1)).GetComponent<Text>().text = temp2;
+				string sponsorMessage = persian.ToPersian(message2);
+				sponsorMessage = sponsorMessage.Substring(1);
+				success.transform.GetChild(1).GetComponent<Text>().text = sponsorMessage;
 				url = "tg://resolve?domain=" + telegramID;
 			}
 			else if(instagramID != "0")
 			{
-				string temp3 = obj.ToPersian(message2);
-				temp3 = temp3.Substring(1);
-				(success.transform.GetChild(1)).GetComponent<Text>().text =  temp3;
+				string sponsorMessage = persian.ToPersian(message2);
+				sponsorMessage = sponsorMessage.Substring(1);
+				success.transform.GetChild(1).GetComponent<Text>().text =  sponsorMessage;
 				url = "instagram://user?username=" + instagramID;
 			}
 			else if(webLink != "0")
 			{
-				string temp4 = obj.ToPersian(message2);
-				temp4 = temp4.Substring(1);
-				(success.transform.GetChild(1)).GetComponent<Text>().text = temp4;
+				string sponsorMessage = persian.ToPersian(message2);
+				sponsorMessage = sponsorMessage.Substring(1);
+				success.transform.GetChild(1).GetComponent<Text>().text = sponsorMessage;
 				url = webLink;
 			}
 			else if(bazaarID != "0")
 			{
-				string temp5 = obj.ToPersian(message2);
-				temp5 = temp5.Substring(1);
-				(success.transform.GetChild(1)).GetComponent<Text>().text = temp5;
+				string sponsorMessage = persian.ToPersian(message2);
+				sponsorMessage = sponsorMessage.Substring(1);
+				success.transform.GetChild(1).GetComponent<Text>().text = sponsorMessage;
 				url = bazaarID;
 				isApp = true;
 			}

@@ -19,7 +19,7 @@ public class RKLoadList : MonoBehaviour {
 		DirectoryInfo dir = new DirectoryInfo(path);
 		if (dir.Exists){
 			// Downloaded songs are listed oldest first, the reverse of the recordings list.
-			DirectoryInfo[] songs = dir.GetDirectories().OrderBy(d => d.LastWriteTime).ToList().ToArray();
+			DirectoryInfo[] songs = dir.GetDirectories().OrderBy(d => d.LastWriteTime).ToArray();
 			if (songs.Length > 0){
 				StartCoroutine (getSongsList (songs));
 			}

@@ -25,7 +25,7 @@ public class RKRecordsSeek : MonoBehaviour {
 		// Recordings are listed newest first by folder last write time.
 		List<DirectoryInfo> songs = dir.GetDirectories().OrderByDescending(d => d.LastWriteTime).ToList();
 
-		if (songs.ToArray().Length == 0){
+		if (songs.Count == 0){
 			noRecords.SetActive (true);
 		}else{
 			noRecords.SetActive (false);

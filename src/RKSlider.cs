@@ -53,14 +53,14 @@ public class RKSlider : MonoBehaviour
     {
         if (!Microphone.IsRecording(null))
         {
-           		musicPlayer.time = (sliderBar.normalizedValue * musicPlayer.clip.length + GameObject.Find("Synce Data").GetComponent<RKSyncData>().musicDelay);
+           		musicPlayer.time = sliderBar.normalizedValue * musicPlayer.clip.length + GameObject.Find("Synce Data").GetComponent<RKSyncData>().musicDelay;
                 if(recordingPlayer.clip != null)
                 {
-                    recordingPlayer.time = (sliderBar.normalizedValue * musicPlayer.clip.length + GameObject.Find("Synce Data").GetComponent<RKSyncData>().voice1Delay);
+                    recordingPlayer.time = sliderBar.normalizedValue * musicPlayer.clip.length + GameObject.Find("Synce Data").GetComponent<RKSyncData>().voice1Delay;
                 }
                 if (recordingPlayer2.clip != null)
                 {
-                    recordingPlayer2.time = (sliderBar.normalizedValue * musicPlayer.clip.length + GameObject.Find("Synce Data").GetComponent<RKSyncData>().voice2Delay);
+                    recordingPlayer2.time = sliderBar.normalizedValue * musicPlayer.clip.length + GameObject.Find("Synce Data").GetComponent<RKSyncData>().voice2Delay;
                 }
             // Dragging ends only here, so while the microphone records the bar keeps following
             // playback.

@@ -87,9 +87,9 @@ public class RKSyncPanel : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// The label shows the delay in milliseconds, rounded. For example 0.137 becomes "137 ms".
-		musicOffset.text = (Mathf.Round(GameObject.Find ("Synce Data").GetComponent<RKSyncData>().musicDelay*1000f)).ToString() + " ms";
-		voice1Offset.text = (Mathf.Round(GameObject.Find ("Synce Data").GetComponent<RKSyncData>().voice1Delay*1000f)).ToString() + " ms";
-		voice2Offset.text = (Mathf.Round(GameObject.Find ("Synce Data").GetComponent<RKSyncData>().voice2Delay*1000f)).ToString() + " ms";
+		musicOffset.text = Mathf.Round(GameObject.Find ("Synce Data").GetComponent<RKSyncData>().musicDelay*1000f).ToString() + " ms";
+		voice1Offset.text = Mathf.Round(GameObject.Find ("Synce Data").GetComponent<RKSyncData>().voice1Delay*1000f).ToString() + " ms";
+		voice2Offset.text = Mathf.Round(GameObject.Find ("Synce Data").GetComponent<RKSyncData>().voice2Delay*1000f).ToString() + " ms";
 
 		interactibleManager ();
 	}
