@@ -14,7 +14,7 @@ public class RKFadeOut : MonoBehaviour {
 	void Start () {
 		gameObject.SetActive(true);
 		GetComponent<CanvasRenderer>().SetAlpha(1.0f);
-		StartCoroutine(fadeIn());
+		StartCoroutine(fadeOut());
 	}
 	
 	// Update is called once per frame
@@ -22,7 +22,7 @@ public class RKFadeOut : MonoBehaviour {
 	
 	}
 
-	IEnumerator fadeIn(){
+	IEnumerator fadeOut(){
 		yield return new WaitForSeconds(initialDelay);
 		if(gameObject.GetComponent<UnityEngine.UI.Image>() != null){
 			gameObject.GetComponent<UnityEngine.UI.Image>().CrossFadeAlpha(0, speed, false);

@@ -55,8 +55,8 @@ public class RKGetManifestAlbums : MonoBehaviour {
 				
 				
 				
-				string[] rgbz = details[1].Split ('-');
-				newGridItem.GetComponent<RawImage> ().color = new Color32 ((byte)int.Parse(rgbz[0]),(byte)int.Parse(rgbz[1]),(byte)int.Parse(rgbz[2]),(byte)int.Parse(rgbz[3]));
+				string[] rgba = details[1].Split ('-');
+				newGridItem.GetComponent<RawImage> ().color = new Color32 ((byte)int.Parse(rgba[0]),(byte)int.Parse(rgba[1]),(byte)int.Parse(rgba[2]),(byte)int.Parse(rgba[3]));
 				
 				RKCallDirectory callDirectory = newGridItem.GetComponent<RKCallDirectory> ();
 				callDirectory.DirectoryName = details [2];

@@ -26,12 +26,12 @@ public class RKLoadEvent : MonoBehaviour {
 		savedPath = RKDictionary.savePath + dataTransfer.recordID + "/";
 		musicPlayer = GameObject.Find ("Music Player").GetComponent<AudioSource> ();
 		if (Directory.Exists (savedPath)) {
-			string filename0 = savedPath + dataTransfer.recordID + "Voice1Record";
-			if(File.Exists(filename0 + ".wav")){
+			string voice1Path = savedPath + dataTransfer.recordID + "Voice1Record";
+			if(File.Exists(voice1Path + ".wav")){
 				StartCoroutine(loadClip1());
 			}
-			string filename1 = savedPath + dataTransfer.recordID + "Voice2Record";
-			if(File.Exists(filename1 + ".wav")){
+			string voice2Path = savedPath + dataTransfer.recordID + "Voice2Record";
+			if(File.Exists(voice2Path + ".wav")){
 				StartCoroutine(loadClip2());
 			}
 		}

@@ -10,7 +10,7 @@ public class RKSavingPanel : MonoBehaviour {
 
 	public AudioSource recordingPlayer;
 	public AudioSource recordingPlayer2;
-	string SongName;
+	string RecordID;
 	string SongID;
 	bool voice1Saved;
 	bool voice2Saved;
@@ -19,7 +19,7 @@ public class RKSavingPanel : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		dataTransfer = GameObject.Find ("Data Transfer").GetComponent<RKDataTransfer>();
-		SongName = dataTransfer.recordID;
+		RecordID = dataTransfer.recordID;
 		SongID = dataTransfer.songID;
 	}
 
@@ -82,12 +82,12 @@ public class RKSavingPanel : MonoBehaviour {
 		gameObject.transform.GetChild (3).gameObject.SetActive (true);
 		// The counter is incremented per song, then copied under the record's own key.
 		PlayerPrefs.SetInt (SongID + "Last Save", PlayerPrefs.GetInt (SongID + "Last Save") + 1);
-		PlayerPrefs.SetInt (SongName + "Last Save", PlayerPrefs.GetInt (SongID + "Last Save"));
+		PlayerPrefs.SetInt (RecordID + "Last Save", PlayerPrefs.GetInt (SongID + "Last Save"));
 	}
 	IEnumerator SaveVoice1(){
 		voice1Saved = false;
 		SavWav sv = new SavWav ();
-		string filePath = RKDictionary.savePath + SongName + "/" + SongName + "Voice1Record";
+		string filePath = RKDictionary.savePath + RecordID + "/" + RecordID + "Voice1Record";
 		
 		sv.Save (filePath, recordingPlayer.clip, 1f);
 		yield return new WaitForSeconds (0.01f);
@@ -98,7 +98,7 @@ public class RKSavingPanel : MonoBehaviour {
 	IEnumerator SaveVoice2(){
 		voice2Saved = false;
 		SavWav sv = new SavWav ();
-		string filePath = RKDictionary.savePath + SongName + "/" + SongName + "Voice2Record";
+		string filePath = RKDictionary.savePath + RecordID + "/" + RecordID + "Voice2Record";
 		
 		sv.Save (filePath, recordingPlayer2.clip, 1f);
 		yield return new WaitForSeconds (0.01f);
