@@ -119,7 +119,7 @@ public class RKChorusEffect : MonoBehaviour {
 			// Child index 1 must hold the Image used as the toggle's highlight.
 			gameObject.transform.GetChild(1).GetComponent<UnityEngine.UI.Image>().color = colorForOn;
 		}else{
-			gameObject.transform.GetChild(1).GetComponent<UnityEngine.UI.Image>().color = new Color(1f,1f,1f);
+			gameObject.transform.GetChild(1).GetComponent<UnityEngine.UI.Image>().color = Color.white;
 		}
 	}
 }

@@ -117,7 +117,7 @@ public class RKEffectOn : MonoBehaviour {
 		if(gameObject.GetComponent<UnityEngine.UI.Toggle>().isOn){
 			gameObject.transform.GetChild(1).GetComponent<UnityEngine.UI.Image>().color = colorForOn;
 		}else{
-			gameObject.transform.GetChild(1).GetComponent<UnityEngine.UI.Image>().color = new Color(1f,1f,1f);
+			gameObject.transform.GetChild(1).GetComponent<UnityEngine.UI.Image>().color = Color.white;
 		}
 	}
 	

@@ -88,7 +88,7 @@ public class RKPause : MonoBehaviour
 	{
 		if(isPaused){
 			gameObject.GetComponent<Image> ().color = GetComponent<Button>().colors.pressedColor;
-            symbol.GetComponent<Image>().color = new Color(1f,1f,1f);
+            symbol.GetComponent<Image>().color = Color.white;
 		}
         else{
             gameObject.GetComponent<Image>().color = Color.white;

@@ -64,7 +64,7 @@ public class RKPlay : MonoBehaviour
 		// flag.
 		if(musicPlayer.isPlaying){
 			gameObject.GetComponent<Image> ().color = GetComponent<Button>().colors.pressedColor;
-            symbol.GetComponent<Image>().color = new Color(1f,1f,1f);
+            symbol.GetComponent<Image>().color = Color.white;
 		}
         else{
             gameObject.GetComponent<Image>().color = Color.white;

@@ -143,9 +143,9 @@ public class RKRecorder : MonoBehaviour {
 	public void colorChange(){
 		if (Microphone.IsRecording (null)) {
 			gameObject.GetComponent<Image>().color = gameObject.GetComponent<Button>().colors.pressedColor;
-			symbol.GetComponent<Image>().color = new Color(1,1,1);
+			symbol.GetComponent<Image>().color = Color.white;
 		} else {
-			gameObject.GetComponent<Image>().color = new Color(1,1,1);
+			gameObject.GetComponent<Image>().color = Color.white;
 			symbol.GetComponent<Image>().color = symbolStartColor;
 		}
 	}

@@ -58,14 +58,14 @@ public class RKSongTeaserPlayer : MonoBehaviour {
 		}else{
 			if(playingButton.name == EventSystem.current.currentSelectedGameObject.name){
 				StopCoroutine ("reSpriteClip");
-				playingButton.transform.GetChild (0).GetComponent<Image>().color = new Color (1f, 1f, 1f);
+				playingButton.transform.GetChild (0).GetComponent<Image>().color = Color.white;
 				playingButton.transform.GetChild (0).GetComponent<Image>().sprite = playSprite;
 				teaserPlayer.Stop();
 				isPlayingCurrent = false;
 				return;
 			}else{
 				StopCoroutine ("reSpriteClip");
-				playingButton.transform.GetChild (0).GetComponent<Image>().color = new Color (1f, 1f, 1f);
+				playingButton.transform.GetChild (0).GetComponent<Image>().color = Color.white;
 				playingButton.transform.GetChild (0).GetComponent<Image>().sprite = playSprite;
 				isPlayingCurrent = false;
 				// The flag is already cleared, so this call takes the first branch and starts the
@@ -190,13 +190,13 @@ public class RKSongTeaserPlayer : MonoBehaviour {
 		}else{
 			if (playingButton.transform.parent.name == EventSystem.current.currentSelectedGameObject.transform.parent.name){
 				StopCoroutine ("reSpriteClip");
-				playingButton.transform.GetChild (0).GetComponent<Image>().color = new Color (1f, 1f, 1f);
+				playingButton.transform.GetChild (0).GetComponent<Image>().color = Color.white;
 				playingButton.transform.GetChild (0).GetComponent<Image>().sprite = playSprite;
 				teaserPlayer.Stop();
 				isPlayingCurrent = false;
 			}else{
 				StopCoroutine ("reSpriteClip");
-				playingButton.transform.GetChild (0).GetComponent<Image>().color = new Color (1f, 1f, 1f);
+				playingButton.transform.GetChild (0).GetComponent<Image>().color = Color.white;
 				playingButton.transform.GetChild (0).GetComponent<Image>().sprite = playSprite;
 				isPlayingCurrent = false;
 				LoadTeaser();
