@@ -179,23 +179,23 @@ public class RKExportWav : MonoBehaviour
         pos = closewriter.BaseStream.Length;
         closewriter.Seek(0, SeekOrigin.Begin);
 
-        closewriter.Write((byte)82);
-        closewriter.Write((byte)73);
-        closewriter.Write((byte)70);
-        closewriter.Write((byte)70);
+        closewriter.Write((byte)'R');
+        closewriter.Write((byte)'I');
+        closewriter.Write((byte)'F');
+        closewriter.Write((byte)'F');
 
         // RIFF size excludes the 8-byte RIFF tag and size field, e.g. a 1,000,044-byte file gives
         // 1,000,036.
         closewriter.Write((uint)(pos - 8));
 
-        closewriter.Write((byte)87);
-        closewriter.Write((byte)65);
-        closewriter.Write((byte)86);
-        closewriter.Write((byte)69);
-        closewriter.Write((byte)102);
-        closewriter.Write((byte)109);
-        closewriter.Write((byte)116);
-        closewriter.Write((byte)32);
+        closewriter.Write((byte)'W');
+        closewriter.Write((byte)'A');
+        closewriter.Write((byte)'V');
+        closewriter.Write((byte)'E');
+        closewriter.Write((byte)'f');
+        closewriter.Write((byte)'m');
+        closewriter.Write((byte)'t');
+        closewriter.Write((byte)' ');
 
         closewriter.Write((uint)16);
 
@@ -207,10 +207,10 @@ public class RKExportWav : MonoBehaviour
         closewriter.Write((ushort)(numchannels * numbits / 8));
         closewriter.Write((ushort)numbits);
 
-        closewriter.Write((byte)100);
-        closewriter.Write((byte)97);
-        closewriter.Write((byte)116);
-        closewriter.Write((byte)97);
+        closewriter.Write((byte)'d');
+        closewriter.Write((byte)'a');
+        closewriter.Write((byte)'t');
+        closewriter.Write((byte)'a');
 
         // Data size is the file length minus the 44 header bytes.
         closewriter.Write((uint)(pos - 44));
