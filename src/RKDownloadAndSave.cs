@@ -112,11 +112,11 @@ public class RKDownloadAndSave : MonoBehaviour {
 			Directory.CreateDirectory (RKDictionary.DownloadPath + songID);
 		}
 		string eventId = "Most Downloaded Song";
-		Dictionary<string,object> x = new Dictionary<string,object>();
-		x.Add("Song Name",songName);
-		x.Add("Song Producer",producer);
-		x.Add("Song Address",songAddress);
-		Answers.LogCustom (eventId,x);
+		Dictionary<string,object> parameters = new Dictionary<string,object>();
+		parameters.Add("Song Name",songName);
+		parameters.Add("Song Producer",producer);
+		parameters.Add("Song Address",songAddress);
+		Answers.LogCustom (eventId,parameters);
 		Answers.LogCustom ("Total Downloads", null);
 		// very Important: MAIN CONDITION 
 		if (PlayerPrefs.GetInt ("VIP_USER") == 0)

@@ -65,13 +65,13 @@ public class RKDownloadAttempt : MonoBehaviour {
 			
 
 			string eventId = "Most Viewed Song";
-			Dictionary<string,object> x = new Dictionary<string,object>();
-			x.Add("Song Name",songData.songName);
-			x.Add("Song ID",songData.songID);
-			x.Add("Song Producer",songData.producer);
-			x.Add("Song Address",songData.songAddress);
-			x.Add("Song Category",songData.category);
-			Answers.LogCustom (eventId,x);
+			Dictionary<string,object> parameters = new Dictionary<string,object>();
+			parameters.Add("Song Name",songData.songName);
+			parameters.Add("Song ID",songData.songID);
+			parameters.Add("Song Producer",songData.producer);
+			parameters.Add("Song Address",songData.songAddress);
+			parameters.Add("Song Category",songData.category);
+			Answers.LogCustom (eventId,parameters);
 			
 		} else {
 
