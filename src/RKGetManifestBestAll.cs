@@ -36,8 +36,6 @@ public class RKGetManifestBestAll : MonoBehaviour {
 		string manifest = dataTransfer.manifest [dataTransfer.manifest.Count - 1];
 		Texture front = dataTransfer.front [dataTransfer.front.Count - 1];
 
-		int number = 0;
-		
 		
 		banner.texture = front;
 		banner2.texture = front;

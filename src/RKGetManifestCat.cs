@@ -42,8 +42,6 @@ public class RKGetManifestCat : MonoBehaviour {
 		string manifest = dataTransfer.manifest [dataTransfer.manifest.Count - 1];
 		Texture front = dataTransfer.front [dataTransfer.front.Count - 1];
 		
-		int number = 0;
-		
 		
 		banner.texture = front;
 		banner2.texture = front;
@@ -100,8 +98,6 @@ public class RKGetManifestCat : MonoBehaviour {
 				
 				newGridItem.transform.GetChild (0).GetComponent<Text> ().text = RKtag;
 
-				number++;
-				
 				newGridItem.SetActive (true);
 				
 			}

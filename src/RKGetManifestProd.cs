@@ -41,8 +41,6 @@ public class RKGetManifestProd : MonoBehaviour {
 		string manifest = dataTransfer.manifest [dataTransfer.manifest.Count - 1];
 		Texture front = dataTransfer.front [dataTransfer.front.Count - 1];
 		
-		int number = 0;
-		
 		
 		banner.texture = front;
 		banner2.texture = front;
@@ -91,8 +89,6 @@ public class RKGetManifestProd : MonoBehaviour {
 				
 				RKCallDirectory callDirectory = newGridItem.GetComponent<RKCallDirectory> ();
 				callDirectory.DirectoryName = details [1];
-				
-				number++;
 				
 				newGridItem.SetActive (true);
 				

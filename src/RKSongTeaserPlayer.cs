@@ -93,7 +93,6 @@ public class RKSongTeaserPlayer : MonoBehaviour {
 				playingButton.transform.GetChild (0).gameObject.SetActive (false);
 			}
 			playingButton = EventSystem.current.currentSelectedGameObject;
-			string songID = playingButton.transform.parent.GetComponent<RKSongDataKeeper>().songID;
 			string clipAddress = RKDictionary.storageAddress + playingButton.transform.parent.GetComponent<RKSongDataKeeper>().clipAddress;
 			if (playingButton.transform.parent.GetComponent<RKSongDataKeeper>().clip == null){
 				w = new WWW(clipAddress);
